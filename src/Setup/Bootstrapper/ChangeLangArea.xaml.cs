@@ -1,0 +1,42 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Setup.Bootstrapper
+{
+    /// <summary>
+    /// Interaction logic for ChangeLangArea.xaml
+    /// </summary>
+    public partial class ChangeLangArea : UserControl
+    {
+        /**************************************************************
+        * instance
+        * ************************************************************/
+        public ChangeLangArea()
+        {
+            InitializeComponent();
+        }
+        /// <summary>
+        /// The page hosting this control. When it is null, only Switcher is told of the new
+        /// language.
+        /// </summary>
+        [DefaultValue(null)]
+        public System.Windows.Controls.UserControl ParentPageWiew
+        {
+            get;
+            set;
+        }
+        private void cbLang_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            // Each ComboBoxItem's Tag holds the language code. The global switch runs first, then
+            // the parent page's own ChangeLanguage.
+            Switcher.ChangeLanguage(((sender as System.Windows.Controls.ComboBox).SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString(), ParentPageWiew);
+
+            // if the parent page is ISwitchable, let it change its language too.
+            if (this.ParentPageWiew != null && this.ParentPageWiew is ISwitchable)
+            {
+                (this.ParentPageWiew as ISwitchable).ChangeLanguage(((sender as System.Windows.Controls.ComboBox).SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString());
+            }
+        }
+    }
+}
