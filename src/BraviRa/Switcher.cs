@@ -14,8 +14,9 @@ using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using System.IO;
 using System.Windows.Markup;
 using System.Windows.Documents;
+using Setup.Bootstrapper.Views;
 
-namespace BraviRa
+namespace Setup.Bootstrapper
 {
     /// <summary>
     /// Holds the page sequences, creates and shows wizard pages in the MainWindow, and handles the

@@ -8,6 +8,8 @@ using WinForms = System.Windows.Forms;
 using Setup.Bootstrapper.Views;
 using System.Windows.Interop;
 
+[assembly: BootstrapperApplication(typeof(Setup.Bootstrapper.BraviRa))]
+
 namespace Setup.Bootstrapper
 {
     /// <summary>

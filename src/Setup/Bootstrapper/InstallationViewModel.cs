@@ -391,7 +391,7 @@ namespace Setup.Bootstrapper {
                             this.IsCheckedState_LangCz = this.IsCheckedState_LangEn = this.IsCheckedState_LangPl = false;
                         }
 
-                        if (BraviRa.Model.IsSeldaroCompile == true)
+                        if (BraviRa.Model.IsSzdcCompile == true)
                         {
                             this.IsCheckedState_LangCz = true;
                             this.IsCheckedState_LangEn = this.IsCheckedState_LangPl = this.IsCheckedState_LangSk = false;
@@ -503,6 +503,7 @@ namespace Setup.Bootstrapper {
         /// <param name="sender">Sender of the event.</param>
         /// <param name="e">Additional event arguments.</param>
         private void OnPlanPackageBegin(object sender, PlanPackageBeginEventArgs e) {
+            BundlePackage bundlePackage = this.BundlePackageList.FindBundlePackage(e.PackageId);
             if (BraviRa.Model.ActualPlannedAction == Model.ActualLaunchAction.Cache
                 || BraviRa.Model.ActualPlannedAction == Model.ActualLaunchAction.Uninstall) {
 
@@ -511,7 +512,6 @@ namespace Setup.Bootstrapper {
                 // the prepare package.
                 e.State = Microsoft.Tools.WindowsInstallerXml.Bootstrapper.RequestState.None;
 
-                BundlePackage bundlePackage = this.BundlePackageList.FindBundlePackage(e.PackageId);
                 if (bundlePackage != null) {
                     if (BraviRa.Model.ActualPlannedAction == Model.ActualLaunchAction.Uninstall) {
                         if (bundlePackage.IsEditRequestState == true) {
@@ -584,7 +584,6 @@ namespace Setup.Bootstrapper {
             // Only packages whose request was set through SetPackagePresent override the engine's
             // default. On Install or Modify an edited package not requested present is removed;
             // RequestedRepair turns a present request into Repair.
-            var bundlePackage = this.BundlePackageList.FindBundlePackage(e.PackageId);
             if (bundlePackage != null) {
                 if (bundlePackage.IsEditRequestState == true) {
                     if (BraviRa.Model.PlannedAction == LaunchAction.Install
@@ -1114,7 +1113,7 @@ namespace Setup.Bootstrapper {
                             }
                         }
 
-                        if (BraviRa.Model.IsSeldaroCompile == true) {
+                        if (BraviRa.Model.IsSzdcCompile == true) {
                             bState_CkRc = bState_CkArch = bState_CkBasic = false;
                             bState_CkArch = true;
                         }
@@ -1338,7 +1337,7 @@ namespace Setup.Bootstrapper {
 
                                             // sequence of pages
                                             Switcher.ActualSequenceOfPages = new List<Switcher.PageName>(
-                                                (BraviRa.Model.BundleIsInstallSELDARO == true) ? Switcher.SequenceInstallSELDARO : Switcher.SequenceInstall);
+                                                (BraviRa.Model.BundleIsInstallSZDC == true) ? Switcher.SequenceInstallSZDC : Switcher.SequenceInstall);
 
                                             // first page
                                             Switcher.ActualPageName = Switcher.GetFirstPageName();

@@ -1941,7 +1941,7 @@ namespace Setup.Bootstrapper
 
       // The install flag selects an alternate first video link and release-notes document. The
       // other Cz links are the same for both bundles.
-      if (BraviRa.Model.BundleIsInstallSELDARO)
+      if (BraviRa.Model.BundleIsInstallSZDC)
         this.HyperlinkCK_A1_Cz = "https://www.youtube.com/watch?v=GWhES58V9DI";
       else
         this.HyperlinkCK_A1_Cz = "https://youtu.be/cehhskOH-zM";
@@ -1951,7 +1951,7 @@ namespace Setup.Bootstrapper
       this.HyperlinkCK_B2_Cz = "http://helpdesk.vendor.example/";
       this.HyperlinkCK_B3_Cz = "http://www.portal.example/";
       this.HyperlinkCK_B4_Cz = "http://www.vendor.example/cz/member/files/";
-      if (BraviRa.Model.BundleIsInstallSELDARO)
+      if (BraviRa.Model.BundleIsInstallSZDC)
         this.HyperlinkCK_C1_Cz = "http://files.vendor.example/CADKONplus/document/2020/Novinky%20QUABEVAN%2B%202020%20Edition.pdf";
       else
         this.HyperlinkCK_C1_Cz = "https://files.vendor.example/CADKONplus/document/2024/Novinky%20QUABEVAN%2B%202024.pdf";
@@ -2258,7 +2258,7 @@ namespace Setup.Bootstrapper
             // The sequence is chosen by the install flag and copied, because NextExecute may
             // insert pages into it. The next page is then resolved from the current page against
             // the new sequence.
-            Switcher.ActualSequenceOfPages = new List<Switcher.PageName>(BraviRa.Model.BundleIsInstallSELDARO ? Switcher.SequenceModifySELDARO : Switcher.SequenceModify);
+            Switcher.ActualSequenceOfPages = new List<Switcher.PageName>(BraviRa.Model.BundleIsInstallSZDC ? Switcher.SequenceModifySZDC : Switcher.SequenceModify);
             Switcher.ActualPageName = Switcher.GetNextPageName(Switcher.ActualPageName);
           });
         }

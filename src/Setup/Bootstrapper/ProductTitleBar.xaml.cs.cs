@@ -34,14 +34,14 @@ namespace Setup.Bootstrapper
 
         /// <summary>
         /// The flag is cleared first and set again only when the animation is set up. When
-        /// BundleIsInstallSELDARO is true, no storyboards are loaded and no timer starts.
+        /// BundleIsInstallSZDC is true, no storyboards are loaded and no timer starts.
         /// </summary>
         public ProductTitleBar()
         {
             InitializeComponent();
             BraviRa.MainViewModel.IsAnimateTitleBar = false;
 
-            if (!BraviRa.Model.BundleIsInstallSELDARO)
+            if (!BraviRa.Model.BundleIsInstallSZDC)
             {
                 BraviRa.MainViewModel.IsAnimateTitleBar = true;
 

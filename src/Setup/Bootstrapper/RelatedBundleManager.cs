@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BraviRa;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
 namespace Setup.Bootstrapper

@@ -1,6 +1,6 @@
 namespace Setup.Bootstrapper
 {
-    using Setup.Views;
+    using Setup.Bootstrapper.Views;
     using System.Windows;
     using System.Windows.Controls;
 

@@ -1,0 +1,35 @@
+namespace Setup.Bootstrapper.Views
+{
+    using System.Windows.Controls;
+
+    public partial class InstallDirPage : UserControl, ISwitchable
+    {
+        public InstallDirPage()
+        {
+            InitializeComponent();
+        }
+
+        public ChangeLangArea ControlChangeLangArea
+        {
+            get { return ChangeLangArea; }
+        }
+
+        public NavigateArea ControlNavigateArea
+        {
+            get { return NavigateArea; }
+        }
+
+        public void UtilizeState(object state)
+        {
+            ChangeLangArea.ParentPageWiew = this;
+            Switcher.SelectByTag(
+                ChangeLangArea.cbLanguage,
+                Switcher.UserUiLanguage);
+        }
+
+        public void ChangeLanguage(string strLanguage)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,41 @@
+namespace Setup.Bootstrapper.Views
+{
+    using System.Windows.Controls;
+
+    public partial class InstallMaintenanceTypePageEn : UserControl, ISwitchable
+    {
+        public InstallMaintenanceTypePageEn()
+        {
+            InitializeComponent();
+        }
+
+        public ChangeLangArea ControlChangeLangArea
+        {
+            get { return ChangeLangArea; }
+        }
+
+        public NavigateArea ControlNavigateArea
+        {
+            get { return NavigateArea; }
+        }
+
+        public void UtilizeState(object state)
+        {
+            ChangeLangArea.ParentPageWiew = this;
+            Switcher.SelectByTag(
+                ChangeLangArea.cbLanguage,
+                Switcher.UserUiLanguage);
+        }
+
+        public void ChangeLanguage(string strLanguage)
+        {
+
+        }
+    }
+
+    public class InstallMaintenanceTypePageCz : InstallMaintenanceTypePageEn { }
+
+    public class InstallMaintenanceTypePagePl : InstallMaintenanceTypePageEn { }
+
+    public class InstallMaintenanceTypePageSzdcCz : InstallMaintenanceTypePageEn { }
+}
