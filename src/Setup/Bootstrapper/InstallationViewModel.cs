@@ -1115,7 +1115,7 @@ namespace Setup.Bootstrapper {
 
                         if (BraviRa.Model.IsSzdcCompile == true) {
                             bState_CkRc = bState_CkArch = bState_CkBasic = false;
-                            bState_CkArch = true;
+                            bState_CkMep = true;
                         }
 
                         // A given InstallModules replaces all four module flags. Without it, the
