@@ -15,6 +15,12 @@ namespace Setup.Bootstrapper
         public ChangeLangArea()
         {
             InitializeComponent();
+
+            // One item per supported language: the tag is its culture name, the text its own name.
+            foreach (string language in InstallDefine.supportLanguages)
+            {
+                cbLanguage.Items.Add(new ComboBoxItem() { Tag = language, Content = new System.Globalization.CultureInfo(language).Parent.NativeName });
+            }
         }
         /// <summary>
         /// The page hosting this control. When it is null, only Switcher is told of the new

@@ -47,6 +47,22 @@ namespace Setup.Bootstrapper
             }
         }
 
+        /// <summary>
+        /// Opens the links of the pages, which bubble up to the window, as NavigateArea opens its
+        /// own. Any failure is swallowed.
+        /// </summary>
+        private void Hyperlink_RequestNavigate(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri));
+                e.Handled = true;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         public void Navigate(UserControl nextPage)
         {
             // Pages up to 400 tall go under the title bar; taller pages fill the window with the
