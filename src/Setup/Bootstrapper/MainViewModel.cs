@@ -2052,6 +2052,10 @@ namespace Setup.Bootstrapper
     /// </summary>
     public void FeatureCheckedStateByLang()
     {
+      if (IsCheckedState_LangEn || IsCheckedState_LangPl)
+      {
+        IsCheckedState_LangSk = false;
+      }
       this.IsEnabled_CkArch = IsCheckedState_LangCz || IsCheckedState_LangEn || IsCheckedState_LangPl || IsCheckedState_LangSk;
       this.IsEnabled_CkMep = IsCheckedState_LangCz || IsCheckedState_LangSk;
       this.IsEnabled_CkRc = IsCheckedState_LangCz || IsCheckedState_LangEn || IsCheckedState_LangPl;
@@ -2066,10 +2070,6 @@ namespace Setup.Bootstrapper
       if (!IsCheckedState_LangCz && !IsCheckedState_LangEn && !IsCheckedState_LangPl)
       {
         if (IsCheckedState_CkRc) IsCheckedState_CkRc = false;
-      }
-      if (IsCheckedState_LangEn || IsCheckedState_LangPl)
-      {
-        IsCheckedState_LangSk = false;
       }
     }
 
