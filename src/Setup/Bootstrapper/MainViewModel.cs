@@ -1769,6 +1769,8 @@ namespace Setup.Bootstrapper
         this.TextMessage_InstallFatalErrorPage = GetTextFromRes("StrMessageCancelInstallFatalErrorPage");
 			}
 
+      // Layout and the other actions show no exit message; the cases below set their own.
+      this.TextMessage_InstallExitPage = "";
       switch (UserAction)
       {
         case LaunchAction.Install:
@@ -1893,10 +1895,6 @@ namespace Setup.Bootstrapper
         // Nothing in this class sets this back to false. Once a restart has been required, the
         // no-restart button stays visible.
         this.IsVisibleBtn_CancelNoRestart = true;
-      }
-      else
-      {
-        this.TextMessage_InstallExitPage = "";
       }
 
       // The run-programs button is hidden for uninstall, layout, service packs and hotfixes.
