@@ -259,10 +259,11 @@ namespace Setup.Bootstrapper
             }
             catch (Exception e)
             {
-                // Any start-up exception is logged and shown, and then the engine quits with 0.
+                // Any start-up exception is logged and shown, and then the engine quits with its
+                // failure code, so a silent or scripted run does not report success.
                 Engine.Log(LogLevel.Error, "Exception - BraviRa.Run >> " + e.Message);
                 MessageBox.Show("BraviRa.Run - Exception >> " + e.Message);
-                Engine.Quit(0);
+                Engine.Quit(e.HResult);
             }
         }
     }
