@@ -217,7 +217,7 @@ namespace Setup.Bootstrapper {
                     this.RelatedBundleManager.CkHotfix_VerCurrent.isDetected = true;
                 }
 
-                if (e.Version > this.RelatedBundleManager.CkInstall_VerCurrent.ckVersion) {
+                if (e.Version > this.RelatedBundleManager.CkHotfix_VerCurrent.ckVersion) {
                     this.RelatedBundleManager.AddToListCkHotfix_NewerVer(e.Version.ToString(), e.ProductCode);
                 }
             }
