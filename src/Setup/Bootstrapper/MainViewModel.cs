@@ -586,7 +586,7 @@ namespace Setup.Bootstrapper
 
     /// <summary>
     /// Read-only and derived from IsValidCheckedLanguageSk. Its change is raised from the Arch
-    /// setter.
+    /// and language setters.
     /// </summary>
     public bool IsEnabled_LangSk
     {
@@ -732,6 +732,7 @@ namespace Setup.Bootstrapper
           this.RaisePropertyChanged(() => this.IsValidCheckedLanguage);
           // Sk validity depends on Cz, so it is re-notified whenever the group changes.
           this.RaisePropertyChanged(() => this.IsValidCheckedLanguageSk);
+          this.RaisePropertyChanged(() => this.IsEnabled_LangSk);
           FeatureCheckedStateByLang();
           SetLibraryPathToDefault();
         }
@@ -753,6 +754,7 @@ namespace Setup.Bootstrapper
           this.RaisePropertyChanged(() => this.IsCheckedState_LangPl);
           this.RaisePropertyChanged(() => this.IsValidCheckedLanguage);
           this.RaisePropertyChanged(() => this.IsValidCheckedLanguageSk);
+          this.RaisePropertyChanged(() => this.IsEnabled_LangSk);
           FeatureCheckedStateByLang();
           SetLibraryPathToDefault();
         }
@@ -774,6 +776,7 @@ namespace Setup.Bootstrapper
           this.RaisePropertyChanged(() => this.IsCheckedState_LangPl);
           this.RaisePropertyChanged(() => this.IsValidCheckedLanguage);
           this.RaisePropertyChanged(() => this.IsValidCheckedLanguageSk);
+          this.RaisePropertyChanged(() => this.IsEnabled_LangSk);
           FeatureCheckedStateByLang();
           SetLibraryPathToDefault();
         }

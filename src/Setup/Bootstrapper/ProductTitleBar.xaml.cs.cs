@@ -63,6 +63,7 @@ namespace Setup.Bootstrapper
             timerAnimate = new Timer(onTimeChangeTitleBar);
             // The first change comes after 5000 ms, then every 5000 ms after that.
             timerAnimate.Change(5000, 5000);
+            Dispatcher.ShutdownStarted += (sender, e) => timerAnimate.Dispose();
         }
         private void onTimeChangeTitleBar(object state)
         {
