@@ -27,7 +27,7 @@ namespace Setup.Bootstrapper
         /// language.
         /// </summary>
         [DefaultValue(null)]
-        public System.Windows.Controls.UserControl ParentPageWiew
+        public System.Windows.Controls.UserControl ParentPageView
         {
             get;
             set;
@@ -36,12 +36,12 @@ namespace Setup.Bootstrapper
         {
             // Each ComboBoxItem's Tag holds the language code. The global switch runs first, then
             // the parent page's own ChangeLanguage.
-            Switcher.ChangeLanguage(((sender as System.Windows.Controls.ComboBox).SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString(), ParentPageWiew);
+            Switcher.ChangeLanguage(((sender as System.Windows.Controls.ComboBox).SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString(), ParentPageView);
 
             // if the parent page is ISwitchable, let it change its language too.
-            if (this.ParentPageWiew != null && this.ParentPageWiew is ISwitchable)
+            if (this.ParentPageView != null && this.ParentPageView is ISwitchable)
             {
-                (this.ParentPageWiew as ISwitchable).ChangeLanguage(((sender as System.Windows.Controls.ComboBox).SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString());
+                (this.ParentPageView as ISwitchable).ChangeLanguage(((sender as System.Windows.Controls.ComboBox).SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString());
             }
         }
     }

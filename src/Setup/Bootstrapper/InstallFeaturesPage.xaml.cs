@@ -28,7 +28,7 @@ namespace Setup.Bootstrapper
         {
             // Points the language area back to this page before its combo box is set to the user's
             // UI language.
-            ChangeLangArea.ParentPageWiew = this;
+            ChangeLangArea.ParentPageView = this;
             Switcher.SelectByTag(
                 ChangeLangArea.cbLanguage,
                 Switcher.UserUiLanguage);

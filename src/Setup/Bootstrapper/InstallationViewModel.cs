@@ -968,10 +968,10 @@ namespace Setup.Bootstrapper {
 
             // AdvanceCAD errors with these codes, and any error from the VFK import packages, are
             // logged but show no message box, and e.Result is left unchanged.
-            bool x = (e.ErrorCode == 1917) && (e.PackageId == "AdvanceCAD_Cz_package" || e.PackageId == "AdvanceCAD_En_package" || e.PackageId == "AdvanceCAD_Pl_package");
-            bool x2 = (e.ErrorCode == 1316) && (e.PackageId == "AdvanceCAD_Cz_package" || e.PackageId == "AdvanceCAD_En_package" || e.PackageId == "AdvanceCAD_Pl_package");
-            bool x3 = ((e.ErrorCode == 1918) || (e.ErrorCode == 1919)) && (e.PackageId == "AdvanceCAD_Cz_package" || e.PackageId == "AdvanceCAD_En_package" || e.PackageId == "AdvanceCAD_Pl_package");
-            bool x4 = (e.PackageId == "GrVfkImportCz_package") || (e.PackageId == "GrVfkImportCzPatch_package");
+            bool isAdvanceCadError1917 = (e.ErrorCode == 1917) && (e.PackageId == "AdvanceCAD_Cz_package" || e.PackageId == "AdvanceCAD_En_package" || e.PackageId == "AdvanceCAD_Pl_package");
+            bool isAdvanceCadError1316 = (e.ErrorCode == 1316) && (e.PackageId == "AdvanceCAD_Cz_package" || e.PackageId == "AdvanceCAD_En_package" || e.PackageId == "AdvanceCAD_Pl_package");
+            bool isAdvanceCadError1918Or1919 = ((e.ErrorCode == 1918) || (e.ErrorCode == 1919)) && (e.PackageId == "AdvanceCAD_Cz_package" || e.PackageId == "AdvanceCAD_En_package" || e.PackageId == "AdvanceCAD_Pl_package");
+            bool isVfkImportError = (e.PackageId == "GrVfkImportCz_package") || (e.PackageId == "GrVfkImportCzPatch_package");
 
             lock (this) { // this lock basically single-threads the errors so they show up nicely instead of "double-dog-daring"
                 // assignment each other.
@@ -985,7 +985,7 @@ namespace Setup.Bootstrapper {
                         this.ErrorMessage = e.ErrorMessage;
 
                         #region Show message box
-                        if (Display.Full == BraviRa.Model.Command.Display && !(x || x2 || x3 || x4)) {
+                        if (Display.Full == BraviRa.Model.Command.Display && !(isAdvanceCadError1917 || isAdvanceCadError1316 || isAdvanceCadError1918Or1919 || isVfkImportError)) {
                             MessageBoxButton msgbox = MessageBoxButton.OK;
                             // The low four bits of UIHint hold the Win32 message box button type,
                             // whose values match MessageBoxButton (OK 0, OKCancel 1, YesNoCancel
@@ -1094,20 +1094,20 @@ namespace Setup.Bootstrapper {
                             // checks Basic and MEP and clears Arch and RC.
                             string[] result = splitParam[1].Split(new char[] { ',', ';', ' ', '\t' });
 
-                            foreach (string s1 in result) {
-                                if (s1.Equals("Basic", StringComparison.InvariantCultureIgnoreCase)) {
+                            foreach (string module in result) {
+                                if (module.Equals("Basic", StringComparison.InvariantCultureIgnoreCase)) {
                                     bState_CkBasic = true;
                                 }
 
-                                if (s1.Equals("Arch", StringComparison.InvariantCultureIgnoreCase)) {
+                                if (module.Equals("Arch", StringComparison.InvariantCultureIgnoreCase)) {
                                     bState_CkArch = true;
                                 }
 
-                                if (s1.Equals("MEP", StringComparison.InvariantCultureIgnoreCase)) {
+                                if (module.Equals("MEP", StringComparison.InvariantCultureIgnoreCase)) {
                                     bState_CkMep = true;
                                 }
 
-                                if (s1.Equals("RC", StringComparison.InvariantCultureIgnoreCase)) {
+                                if (module.Equals("RC", StringComparison.InvariantCultureIgnoreCase)) {
                                     bState_CkRc = true;
                                 }
                             }
@@ -1636,8 +1636,8 @@ namespace Setup.Bootstrapper {
         /// </summary>
         /// <param name="featureId">The feature id.</param>
         public void SetFeaturePresentAllPackages(string featureId, bool isPresent) {
-            foreach (BundlePackage o in this.BundlePackageList) {
-                SetFeaturePresent(o.PackageId, featureId, isPresent);
+            foreach (BundlePackage bundlePackage in this.BundlePackageList) {
+                SetFeaturePresent(bundlePackage.PackageId, featureId, isPresent);
             }
         }
 
@@ -1797,20 +1797,20 @@ namespace Setup.Bootstrapper {
 
             if (!string.IsNullOrEmpty(strModules)) {
                 string[] result = strModules.Split(new char[] { ',', ';', ' ', '\t' });
-                foreach (string s1 in result) {
-                    if (s1.Equals("Basic", StringComparison.InvariantCultureIgnoreCase)) {
+                foreach (string module in result) {
+                    if (module.Equals("Basic", StringComparison.InvariantCultureIgnoreCase)) {
                         this.IsCheckedState_CkBasic = true;
                     }
 
-                    if (s1.Equals("Arch", StringComparison.InvariantCultureIgnoreCase)) {
+                    if (module.Equals("Arch", StringComparison.InvariantCultureIgnoreCase)) {
                         this.IsCheckedState_CkArch = true;
                     }
 
-                    if (s1.Equals("MEP", StringComparison.InvariantCultureIgnoreCase)) {
+                    if (module.Equals("MEP", StringComparison.InvariantCultureIgnoreCase)) {
                         this.IsCheckedState_CkMep = true;
                     }
 
-                    if (s1.Equals("RC", StringComparison.InvariantCultureIgnoreCase)) {
+                    if (module.Equals("RC", StringComparison.InvariantCultureIgnoreCase)) {
                         this.IsCheckedState_CkRc = true;
                     }
                 }

@@ -89,9 +89,9 @@ namespace Setup.Bootstrapper
         public  void Navigate(UserControl nextPage, object state)
         {
             PageArea.pageContent.Content = nextPage;
-            var s = nextPage as ISwitchable;
-            if (s != null)
-                s.UtilizeState(state);
+            var switchable = nextPage as ISwitchable;
+            if (switchable != null)
+                switchable.UtilizeState(state);
             else
                 throw new ArgumentException("NextPage is not ISwitchable! " + nextPage.Name.ToString());
         }

@@ -490,8 +490,8 @@ namespace Setup.Bootstrapper
                     return false;
                 }
 
-                string quabevanIpx = System.IO.Path.Combine(Engine.StringVariables["CkAdvanceCadInstallDir"], "icad.exe");
-                return File.Exists(quabevanIpx);
+                string icadExePath = System.IO.Path.Combine(Engine.StringVariables["CkAdvanceCadInstallDir"], "icad.exe");
+                return File.Exists(icadExePath);
             }
         }
 
@@ -554,11 +554,11 @@ namespace Setup.Bootstrapper
                 // Path.GetFullPath throws on null or empty input. Resolving to full paths and
                 // trimming the trailing backslash makes "C:\Setup\" and "C:\Setup" compare equal.
                 // Relative paths are resolved against the current directory first.
-                string srcFile = Path.GetFullPath(BundleOriginalSourceFolder).TrimEnd('\\');
-                string laoutFile = Path.GetFullPath(LayoutDirectory).TrimEnd('\\');
+                string sourceFolder = Path.GetFullPath(BundleOriginalSourceFolder).TrimEnd('\\');
+                string layoutFolder = Path.GetFullPath(LayoutDirectory).TrimEnd('\\');
                 // Case is ignored because Windows paths are case-insensitive, so "C:\Setup" and
                 // "c:\setup" count as the same folder.
-                return string.Compare(srcFile, laoutFile, StringComparison.InvariantCultureIgnoreCase) == 0;
+                return string.Compare(sourceFolder, layoutFolder, StringComparison.InvariantCultureIgnoreCase) == 0;
             }
         }
 
@@ -814,25 +814,25 @@ namespace Setup.Bootstrapper
         /// </summary>
         public string CkProductInstallDirectoryBase {
             get {
-                string CkProductInstallDirectoryBase = "";
+                string productFolder = "";
                 // The Ck folder takes precedence. The Rc folder is used only when the Ck one is
                 // missing or empty.
                 if (!string.IsNullOrEmpty(CkProductCkInstallFolder)) {
-                    CkProductInstallDirectoryBase = CkProductCkInstallFolder;
+                    productFolder = CkProductCkInstallFolder;
                 } else if (!string.IsNullOrEmpty(CkProductRcInstallFolder)) {
-                    CkProductInstallDirectoryBase = CkProductRcInstallFolder;
+                    productFolder = CkProductRcInstallFolder;
                 }
 
                 // With neither folder set this returns an empty string, not null.
-                if (string.IsNullOrEmpty(CkProductInstallDirectoryBase)) {
-                    return CkProductInstallDirectoryBase;
+                if (string.IsNullOrEmpty(productFolder)) {
+                    return productFolder;
                 }
 
                 // Climbs two folder levels from whichever product folder was found, so
                 // "C:\Apps\Vendor\Ck\Bin" gives "C:\Apps\Vendor". A trailing backslash counts as
                 // one of the two levels: "C:\Apps\Vendor\Ck\" also gives "C:\Apps\Vendor". Close
                 // to a drive root the result can be the root itself or null.
-                return Path.GetDirectoryName(Path.GetDirectoryName(CkProductInstallDirectoryBase));
+                return Path.GetDirectoryName(Path.GetDirectoryName(productFolder));
             }
         }
 

@@ -559,14 +559,14 @@ namespace Setup.Bootstrapper
                     pageView.Resources.MergedDictionaries.Add(dict);
                     
                     // dynamickej resource pro ControlChangeLang
-                    ISwitchable ss = pageView as ISwitchable;
-                    if (ss != null )
+                    ISwitchable switchable = pageView as ISwitchable;
+                    if (switchable != null )
                     {
-                        if ( ss.ControlChangeLangArea != null)
-                            ss.ControlChangeLangArea.Resources.MergedDictionaries.Add(dict);
+                        if ( switchable.ControlChangeLangArea != null)
+                            switchable.ControlChangeLangArea.Resources.MergedDictionaries.Add(dict);
 
-                        if ( ss.ControlNavigateArea != null)
-                            ss.ControlNavigateArea.Resources.MergedDictionaries.Add(dict);
+                        if ( switchable.ControlNavigateArea != null)
+                            switchable.ControlNavigateArea.Resources.MergedDictionaries.Add(dict);
                     }
                 }
                 
@@ -654,9 +654,9 @@ namespace Setup.Bootstrapper
         {
             String execPath = System.IO.Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
 
-            String licFullPath = System.IO.Path.Combine(execPath, fileName);
+            String fullPath = System.IO.Path.Combine(execPath, fileName);
 
-            return string.Format("file://{0}", licFullPath);
+            return string.Format("file://{0}", fullPath);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Setup.Bootstrapper.Views
 
         public void UtilizeState(object state)
         {
-            ChangeLangArea.ParentPageWiew = this;
+            ChangeLangArea.ParentPageView = this;
             Switcher.SelectByTag(
                 ChangeLangArea.cbLanguage,
                 Switcher.UserUiLanguage);
