@@ -7,8 +7,8 @@ namespace CkHelper
     public static class ArchitectureInfo
     {
         public const ushort IMAGE_FILE_MACHINE_UNKNOWN = 0;
-        public const ushort IMAGE_FILE_MACHINE_ARM = 448;
-        public const ushort IMAGE_FILE_MACHINE_ARM64 = 43620;
+        public const ushort IMAGE_FILE_MACHINE_ARM = 0x01c0;
+        public const ushort IMAGE_FILE_MACHINE_ARM64 = 0xAA64;
 
 
         /// <summary>

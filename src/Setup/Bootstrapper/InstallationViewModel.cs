@@ -979,7 +979,7 @@ namespace Setup.Bootstrapper {
                     // For this error code during apply, InstallState goes back to PreApplyState
                     // and no message is shown. OnApplyComplete then sees the two states equal and
                     // leaves the state as it is.
-                    if (InstallationState.Applying == this.InstallState && 1223 == e.ErrorCode) {
+                    if (InstallationState.Applying == this.InstallState && (int)Error.UserCancelled == e.ErrorCode) {
                         this.InstallState = this.PreApplyState;
                     } else {
                         this.ErrorMessage = e.ErrorMessage;
@@ -1237,8 +1237,8 @@ namespace Setup.Bootstrapper {
             this.isDetectCompleteOrDelayed = false;
 
             System.Threading.Timer timer = new System.Threading.Timer(new System.Threading.TimerCallback(onEndTimeSplashScreen));
-            // Due after 1500 ms. A period of 0 makes the callback run only once.
-            timer.Change(1500, 0);
+            // Due after timeSplashScreen ms. A period of 0 makes the callback run only once.
+            timer.Change(InstallDefine.timeSplashScreen, 0);
         }
 
         /// <summary>

@@ -61,8 +61,9 @@ namespace Setup.Bootstrapper
         public void StartTimeChangeTitleBar()
         {
             timerAnimate = new Timer(onTimeChangeTitleBar);
-            // The first change comes after 5000 ms, then every 5000 ms after that.
-            timerAnimate.Change(5000, 5000);
+            // The first change comes after timeChangeTitleBar ms, then every timeChangeTitleBar ms
+            // after that.
+            timerAnimate.Change(InstallDefine.timeChangeTitleBar, InstallDefine.timeChangeTitleBar);
             Dispatcher.ShutdownStarted += (sender, e) => timerAnimate.Dispose();
         }
         private void onTimeChangeTitleBar(object state)
@@ -77,7 +78,7 @@ namespace Setup.Bootstrapper
                 SetNewAnimateTitleBar();
 
                 actualTitleBarIndex = (TitleBarIndex)((int) actualTitleBarIndex + 1);
-                if ((int)actualTitleBarIndex > 3)
+                if (actualTitleBarIndex > TitleBarIndex.TitleRc)
                 {
                     actualTitleBarIndex = TitleBarIndex.TitleBasic;
                 }
