@@ -71,8 +71,7 @@ namespace UacHelper
                     @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\System", "EnableLUA", 0);
                 // A missing EnableLUA value yields the default 0 and a missing key yields null;
                 // both count as off.
-                bool result = enableLua != null && (int)enableLua != 0;
-                return result;
+                return enableLua != null && (int)enableLua != 0;
             }
             catch (Exception ex)
             {

@@ -86,7 +86,7 @@ namespace Setup.Bootstrapper
                     {
                         // The folder dialog runs on the UI dispatcher thread, and Invoke waits
                         // until it closes.
-                        BootstrapperDispatcher.Invoke((Action)(() =>
+                        BootstrapperDispatcher.Invoke(() =>
                         {
                             var folderBrowserDialog = new WinForms.FolderBrowserDialog();
                             folderBrowserDialog.RootFolder = Environment.SpecialFolder.MyComputer;
@@ -106,7 +106,7 @@ namespace Setup.Bootstrapper
                                 // creates it.
                                 View.Close();
                             }
-                        }));
+                        });
                     }
                 }
                 else

@@ -1475,7 +1475,7 @@ namespace Setup.Bootstrapper {
         /// <param name="packageId">The package id.</param>
         /// <returns></returns>
         public bool IsPackageExist(string packageId) {
-            return (this.BundlePackageList.FindBundlePackage(packageId) == null) ? false : true;
+            return this.BundlePackageList.FindBundlePackage(packageId) != null;
         }
 
         /// <summary>
@@ -2159,7 +2159,7 @@ namespace Setup.Bootstrapper {
             DateTime dateTime = DateTime.Now;
             // Triple braces emit literal braces, giving "{yyyyMMdd-HHmmss}_backup" in local time.
             // The backup folder is the data folder, a space, then that name.
-            string szBackup = String.Format("{{{0}}}_backup", dateTime.ToString("yyyyMMdd-HHmmss").ToString());
+            string szBackup = String.Format("{{{0}}}_backup", dateTime.ToString("yyyyMMdd-HHmmss"));
             BraviRa.Model.CkBackupSubFolderName = szBackup;
 
             if (!string.IsNullOrEmpty(BraviRa.Model.CkProgramDataFolder)) {
@@ -2172,7 +2172,7 @@ namespace Setup.Bootstrapper {
                 return;
 
             DateTime dateTime = DateTime.Now;
-            string szBackup = String.Format("{{{0}}}_backup", dateTime.ToString("yyyyMMdd-HHmmss").ToString());
+            string szBackup = String.Format("{{{0}}}_backup", dateTime.ToString("yyyyMMdd-HHmmss"));
             BraviRa.Model.CkRcBackupSubFolderName = szBackup;
 
             if (!string.IsNullOrEmpty(BraviRa.Model.CkRcProgramDataFolder)) {

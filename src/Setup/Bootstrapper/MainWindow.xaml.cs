@@ -93,7 +93,7 @@ namespace Setup.Bootstrapper
             if (switchable != null)
                 switchable.UtilizeState(state);
             else
-                throw new ArgumentException("NextPage is not ISwitchable! " + nextPage.Name.ToString());
+                throw new ArgumentException("NextPage is not ISwitchable! " + nextPage.Name);
         }
     }
 }

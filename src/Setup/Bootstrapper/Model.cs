@@ -289,9 +289,7 @@ namespace Setup.Bootstrapper
         /// </summary>
         public static string LibraryDefaultDirectory {
             get {
-                string dirPath = "";
-
-                return dirPath;
+                return "";
             }
         }
 
@@ -568,19 +566,15 @@ namespace Setup.Bootstrapper
         public bool IsSupportedSystem {
             get {
                 Version winW7 = new Version(6, 1);
-                Version winMinimalAcceptable = new Version(6, 1);
 
                 string versionNt64 = Engine.StringVariables.Contains("VersionNT64") ? BraviRa.Model.Engine.StringVariables["VersionNT64"] : "0.0.0.0";
                 // The value must parse as at least major.minor. Otherwise the Version constructor
                 // throws instead of the property returning false.
                 Version winRealNumber = new Version(versionNt64);
 
-                bool isArmArch = CkHelper.ArchitectureInfo.IsArm64() || CkHelper.ArchitectureInfo.IsArm();
-
-                // This is the only comparison that decides the result. For example, 10.0 and 6.2
-                // pass, while 6.0 does not.
-                bool supported = (winRealNumber >= winW7);
-                return supported;
+                // The architecture plays no part here. For example, 10.0 and 6.2 pass, while 6.0
+                // does not.
+                return winRealNumber >= winW7;
             }
         }
 

@@ -53,7 +53,7 @@ namespace Setup.Bootstrapper
             btnIconStartInstall.Visibility = UacHelper.UacHelper.IsUacEnabled() && UacHelper.UacHelper.ShieldBitmapSource!=null ? Visibility.Visible : Visibility.Collapsed;
             // Uses the same condition as the visibility line, so a visible image never has a null
             // source.
-            btnIconStartInstall.Source = (UacHelper.UacHelper.IsUacEnabled() && UacHelper.UacHelper.ShieldBitmapSource!=null ? UacHelper.UacHelper.ShieldBitmapSource : null) as ImageSource;
+            btnIconStartInstall.Source = (UacHelper.UacHelper.IsUacEnabled() && UacHelper.UacHelper.ShieldBitmapSource!=null ? UacHelper.UacHelper.ShieldBitmapSource : null);
 
             // Hidden rather than Collapsed keeps each button's space in the StackPanel, so the row
             // does not shift when buttons are shown later.

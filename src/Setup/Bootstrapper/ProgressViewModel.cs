@@ -312,11 +312,11 @@ namespace Setup.Bootstrapper
         /// </summary>
         private void QuestionCancelInstall()
         {
-            BraviRa.BootstrapperDispatcher.Invoke((Action)(() =>
+            BraviRa.BootstrapperDispatcher.Invoke(() =>
             {
                 rootViewModel.Waiting = false;
                 rootViewModel.Canceled = (MessageBoxResult.Yes == MessageBox.Show(BraviRa.View, rootViewModel.GetTextFromRes("StrQuestionCancelInstallation"), BraviRa.MainViewModel.TextTitleMain, MessageBoxButton.YesNo, MessageBoxImage.Question));
-            }));
+            });
         }
 
         /// <summary>
