@@ -384,7 +384,7 @@ namespace Setup.Bootstrapper {
                         }
 
                         // Compile-specific overrides applied after the defaults. AddonSk forces Sk
-                        // only; Seldaro forces Cz with MEP only.
+                        // only; SZDC forces Cz with MEP only.
                         if (BraviRa.Model.IsAddonSkCompile == true)
                         {
                             this.IsCheckedState_LangSk = true;
